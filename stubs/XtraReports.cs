@@ -51,7 +51,7 @@ namespace DevExpress.XtraReports.UI
             return control;
         }
 
-        internal static void SetProperty(object target, string path, string value)
+        private static void SetProperty(object target, string path, string value)
         {
             string[] parts = path.Split('.');
             for (int i = 0; i < parts.Length - 1; i++)
