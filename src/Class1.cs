@@ -37,6 +37,7 @@ namespace PelmeMex
             wzd.FileName = ReportUtil.GetReportFile(module, schema);
             wzd.OpenReport(rpt);
             wzd.ShowDialog();
+            wzd.Dispose();
         }
 
         public static void DirectPrint(Module module, string schema, DataSet dataSource)
@@ -47,9 +48,8 @@ namespace PelmeMex
         public static void DirectPrint(string module, string schema, DataSet dataSource)
         {
             XtraReport rpt = ReportUtil.NewReport(module, schema, dataSource, true);
-            // This PrintingSystem is never attached to the report, so the margins setting does not
-            // affect rpt.Print.
-            PrintingSystem printsystem = new PrintingSystem();
+            // The report's own PrintingSystem, so rpt.Print shows no margins warning.
+            PrintingSystem printsystem = rpt.PrintingSystem;
             printsystem.ShowMarginsWarning = false;
             rpt.Print();
         }

@@ -7,7 +7,7 @@ using DevExpress.XtraReports.UI;
 
 namespace DevExpress.XtraReports.UserDesigner
 {
-    public class XRDesignFormEx
+    public class XRDesignFormEx : System.ComponentModel.Component
     {
         private XtraReport report;
 
