@@ -48,9 +48,7 @@ namespace PelmeMex
         public static void DirectPrint(string module, string schema, DataSet dataSource)
         {
             XtraReport rpt = ReportUtil.NewReport(module, schema, dataSource, true);
-            // The report's own PrintingSystem, so rpt.Print shows no margins warning.
-            PrintingSystem printsystem = rpt.PrintingSystem;
-            printsystem.ShowMarginsWarning = false;
+            rpt.PrintingSystem.ShowMarginsWarning = false;
             rpt.Print();
         }
 
