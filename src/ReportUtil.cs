@@ -493,7 +493,7 @@ namespace PelmeMex
 
                     // Only the SizeClass column is shown, one row per size class, aligned with the
                     // rows that ParseSizeHeader builds.
-                    m_c.Text = dr["SizeClass"].ToString();
+                    m_c.Text = dr[SizeClass].ToString();
                     m_c.TextAlignment = xr.TextAlignment;
 
 
