@@ -143,18 +143,18 @@ namespace PelmeMex
             // space-separated cell names, for example "SizeHeader cellA cellB$SizeData cellC". A
             // null Tag throws here.
             string tag = rpt.Tag.ToString();
-            string[] arrList = tag.Split('$');
-            if (arrList.Length < 1 || arrList[0].Trim().Equals(""))
+            string[] directiveTexts = tag.Split('$');
+            if (directiveTexts.Length < 1 || directiveTexts[0].Trim().Equals(""))
             { }
             else
             {
-                ArrayList toobj = new ArrayList();
-                foreach (string temp in arrList)
+                ArrayList directives = new ArrayList();
+                foreach (string temp in directiveTexts)
                 {
                     string[] arr = temp.Split(' ');
                     if (arr.Length <= 0 || arr[0].Trim().Equals(""))
                     { continue; }
-                    toobj.Add(arr);
+                    directives.Add(arr);
                 }
                 // Every directive is applied to every top-level control of every band; FindControl
                 // then searches each control's subtree, so a named cell is expanded once for each
@@ -163,7 +163,7 @@ namespace PelmeMex
                 {
                     foreach (XRControl ctrl in temp.Controls)
                     {
-                        foreach (string[] strList in toobj)
+                        foreach (string[] strList in directives)
                         {
 
 
@@ -171,38 +171,38 @@ namespace PelmeMex
                             {
 
                                 case SizeHeader:
-                                    ArrayList varHandle = new ArrayList();
+                                    ArrayList cellNames = new ArrayList();
                                     for (int i = 1; i < strList.Length; i++)
                                     {
-                                        varHandle.Add(strList[i]);
+                                        cellNames.Add(strList[i]);
                                     }
-                                    ParseSizeHeader(ctrl, varHandle, dataSource);
+                                    ParseSizeHeader(ctrl, cellNames, dataSource);
                                     break;
                                 case SizeData:
-                                    varHandle = new ArrayList();
+                                    cellNames = new ArrayList();
                                     for (int i = 1; i < strList.Length; i++)
                                     {
-                                        varHandle.Add(strList[i]);
+                                        cellNames.Add(strList[i]);
                                     }
-                                    ParseSizeData(ctrl, varHandle, dataSource, false);
+                                    ParseSizeData(ctrl, cellNames, dataSource, false);
                                     break;
                                 case SizeClass:
-                                    varHandle = new ArrayList();
+                                    cellNames = new ArrayList();
                                     for (int i = 1; i < strList.Length; i++)
                                     {
-                                        varHandle.Add(strList[i]);
+                                        cellNames.Add(strList[i]);
                                     }
-                                    ParseSizeClass(ctrl, varHandle, dataSource);
+                                    ParseSizeClass(ctrl, cellNames, dataSource);
                                     break;
                                 case SizeClassOne:
-                                    varHandle = new ArrayList();
+                                    cellNames = new ArrayList();
                                     for (int i = 1; i < strList.Length; i++)
                                     {
-                                        varHandle.Add(strList[i]);
+                                        cellNames.Add(strList[i]);
                                     }
                                     // SizeClassOne reuses ParseSizeData with isSize true, binding
                                     // the SS columns instead of the S columns.
-                                    ParseSizeData(ctrl, varHandle, dataSource, true);
+                                    ParseSizeData(ctrl, cellNames, dataSource, true);
                                     break;
                                 default:
                                     break;
