@@ -33,11 +33,11 @@ namespace PelmeMex
             XtraReport rpt = ReportUtil.NewDesignReport(module, schema);
             // FileName points the designer at the layout file so that saving overwrites the one
             // used for printing.
-            XRDesignFormEx wzd = new XRDesignFormEx();
-            wzd.FileName = ReportUtil.GetReportFile(module, schema);
-            wzd.OpenReport(rpt);
-            wzd.ShowDialog();
-            wzd.Dispose();
+            XRDesignFormEx designForm = new XRDesignFormEx();
+            designForm.FileName = ReportUtil.GetReportFile(module, schema);
+            designForm.OpenReport(rpt);
+            designForm.ShowDialog();
+            designForm.Dispose();
         }
 
         public static void DirectPrint(Module module, string schema, DataSet dataSource)
